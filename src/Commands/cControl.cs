@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using MBSControl.DataClasses;
+
+namespace MBSControl.Commands
+{
+    public class cControl : cBasisClass
+    {
+        /// <summary>
+        /// The command number is written in as a literal, not taken from eMsg. The client's result
+        /// list is returned even when the send fails, so it may still hold the previous reply.
+        /// </summary>
+        public List<string> GetList(int type)
+        {
+            string[] arg = new string[] { "450", type.ToString() };
+            string COMMAND = string.Join(";", arg);
+            bool result = mClient.SendCommand(COMMAND);
+            return mClient.GetResultList;
+        }
+
+        public int GetType(string name)
+        {
+            string[] arg = new string[] { "451", name };
+            string COMMAND = string.Join(";", arg);
+            bool result = mClient.SendCommand(COMMAND);
+
+            // Returns 99 on failure, the same marker the other GetType methods use.
+            return result ? mConvert.StringToInteger(mClient.GetResultList) : 99;
+        }
+
+        public double GetValue(string name)
+        {
+            string[] arg = new string[] { "452", name };
+            string COMMAND = string.Join(";", arg);
+            bool result = mClient.SendCommand(COMMAND);
+            // A failed read returns 0, the same as a real value of 0.
+            return result ? mConvert.StringToDouble(mClient.GetResultList) : 0;
+        }
+
+        public bool SetValue(string name, double value)
+        {
+            // value.ToString() follows the current culture, so a comma-decimal system sends "2,5"
+            // where DoubleToString would send "2.5".
+            string[] arg = new string[] { "453", name, value.ToString() };
+            string COMMAND = string.Join(";", arg);
+            return mClient.SendCommand(COMMAND);
+        }
+    }
+}

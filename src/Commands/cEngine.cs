@@ -1,0 +1,58 @@
+using MBSControl.DataClasses;
+using static MBSControl.MBS_Structures;
+
+namespace MBSControl.Commands
+{
+    public class cEngine : cBasisClass
+    {
+        #region ***** implementation 
+
+        /// <summary>
+        /// Returns 999 when the command fails, so callers cannot tell a failed read from a real
+        /// reply of 999.
+        /// </summary>
+        public double GetSpeed(string name, int type)
+        {
+            string[] arg = new string[] { ((int)eMsg.Get_Engine_Speed).ToString(), name, type.ToString() };
+            string varValue = string.Join(";", arg);
+            bool result = mClient.SendCommand(varValue);
+
+            if (result)
+                return mConvert.StringToDouble(mClient.GetResultList[0]);
+            else
+                return 999;
+        }
+
+        public bool SetSpeed(string name, int type, double speed)
+        {
+            // The speed uses double.ToString() with the current culture, unlike values sent
+            // through DoubleToString, so on a comma-decimal system 1.5 goes out as "1,5".
+            string[] arg = new string[] { ((int)eMsg.Set_Engine_Speed).ToString(), name, type.ToString(), speed.ToString() };
+            string varValue = string.Join(";", arg);
+            return mClient.SendCommand(varValue);
+        }
+
+        public bool GetLightState(string name)
+        {
+            string[] arg = new string[] { ((int)eMsg.Get_Engine_LightState).ToString(), name };
+            string varValue = string.Join(";", arg);
+            bool result = mClient.SendCommand(varValue);
+
+            // Only a first reply field of exactly "1" counts as on; any other reply reads as off,
+            // as does a failed command.
+            if (result)
+                return mConvert.StringToBool(mClient.GetResultList);
+            else
+                return false;
+        }
+
+        public bool SetLightState(string name, bool state)
+        {
+            string[] arg = new string[] { ((int)eMsg.Set_Engine_LightState).ToString(), name, state ? "1" : "0" };
+            string varValue = string.Join(";", arg);
+            return mClient.SendCommand(varValue);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,139 @@
+using System;
+using MBSControl.DataClasses;
+using static MBSControl.MBS_Structures;
+
+namespace MBSControl.Commands
+{
+    public class cProject : cBasisClass
+    {
+        /// <summary>
+        /// Every read of this property sends a command to the simulation, so read it once and keep
+        /// the value instead of calling it in a loop.
+        /// </summary>
+        public string Id
+        {
+            get
+            {
+                string COMMAND = ((int)eMsg.Get_Project_ID).ToString();
+                bool result = mClient.SendCommand(COMMAND);
+
+                if (result)
+                    return mConvert.GetFirstString(mClient.GetResultList);
+                else
+                    return "Error";
+            }
+        }
+
+        public string Name
+        {
+            get
+            {
+                string COMMAND = ((int)eMsg.Get_Project_Name).ToString();
+                bool result = mClient.SendCommand(COMMAND);
+
+                if (result)
+                    return mConvert.GetFirstString(mClient.GetResultList);
+                else
+                    return "Error";
+            }
+        }
+
+        /// <summary>
+        /// Returns 99 when the command fails. A reply that is not an integer makes Convert.ToInt32
+        /// throw.
+        /// </summary>
+        public int LenghtUnit
+        {
+            get
+            {
+                string COMMAND = ((int)eMsg.Get_Project_LenghtUnit).ToString();
+                bool result = mClient.SendCommand(COMMAND);
+
+                if (result)
+                    return Convert.ToInt32(mConvert.GetFirstString(mClient.GetResultList));
+                else
+                    return 99;
+            }
+
+            // The setter ignores the send result, so a rejected unit change is never reported to
+            // the caller.
+            set
+            {
+                string[] arg = new string[] { ((int)eMsg.Set_Project_LenghtUnit).ToString(), value.ToString() };
+                string COMMAND = string.Join(";", arg);
+                bool result = mClient.SendCommand(COMMAND);
+            }
+        }
+
+        /// <summary>
+        /// Uses the same 99-on-failure rule as LenghtUnit, and its setter also ignores the send
+        /// result.
+        /// </summary>
+        public int AngularUnit
+        {
+            get
+            {
+                string COMMAND = ((int)eMsg.Get_Project_AngularUnit).ToString();
+                bool result = mClient.SendCommand(COMMAND);
+
+                if (result)
+                    return Convert.ToInt32(mConvert.GetFirstString(mClient.GetResultList));
+                else
+                    return 99;
+            }
+
+            set
+            {
+                string[] arg = new string[] { ((int)eMsg.Set_Project_AngularUnit).ToString(), value.ToString() };
+                string COMMAND = string.Join(";", arg);
+                bool result = mClient.SendCommand(COMMAND);
+            }
+        }
+
+        /// <summary>
+        /// The getter reads only "1" as enabled, and the setter sends "1" for true.
+        /// </summary>
+        public bool AnimationEnable
+        {
+            get
+            {
+                string COMMAND = ((int)eMsg.Get_Project_AnimationEnable).ToString();
+                return mClient.SendCommand(COMMAND) ? mConvert.StringToBool(mClient.GetResultList) : false;
+            }
+
+            set
+            {
+                string[] arg = new string[] { ((int)eMsg.Set_Project_AnimationEnable).ToString(), value ? "1" : "0" };
+                string COMMAND = string.Join(";", arg);
+                bool result = mClient.SendCommand(COMMAND);
+            }
+        }
+
+        public bool SoundEnable
+        {
+            get
+            {
+                string COMMAND = ((int)eMsg.Get_Project_SoundEnable).ToString();
+                return mClient.SendCommand(COMMAND) ? mConvert.StringToBool(mClient.GetResultList) : false;
+            }
+
+            // This setter sends "0" for true and "1" for false, the reverse of AnimationEnable and
+            // of the getter just above.
+            set
+            {
+                string[] arg = new string[] { ((int)eMsg.Set_Project_SoundEnable).ToString(), value ? "0" : "1" };
+                string COMMAND = string.Join(";", arg);
+                bool result = mClient.SendCommand(COMMAND);
+            }
+        }
+
+        public bool AnimationStartOverTime(double seconds)
+        {
+            // The seconds go through DoubleToString, so they always use the invariant '.' decimal
+            // separator.
+            string[] arg = new string[] { ((int)eMsg.Project_AnimationStartOverTime).ToString(), mConvert.DoubleToString(seconds) };
+            string COMMAND = string.Join(";", arg);
+            return mClient.SendCommand(COMMAND);
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using static MBSControl.MBS_Structures;
+using MBSControl.DataClasses;
+
+namespace MBSControl.Commands
+{
+    public class cRail : cBasisClass
+    {
+        public List<string> GetList(int type)
+        {
+            // The fallback list holding "Error" is built before the send and returned only if the
+            // send fails.
+            List<string> tmp = new List<string>();
+            tmp.Add("Error");
+            string[] arg = new string[] { ((int)eMsg.Get_Track_List).ToString(), type.ToString() };
+            string COMMAND = string.Join(";", arg);
+            return mClient.SendCommand(COMMAND) ? mClient.GetResultList : tmp;
+        }
+
+        public int GetType(string name)
+        {
+            string[] arg = new string[] { ((int)eMsg.Get_Track_Type).ToString(), name };
+            string COMMAND = string.Join(";", arg);
+            bool result = mClient.SendCommand(COMMAND);
+            // The send result is ignored here, unlike the other readers in this class, so the
+            // value is parsed from whatever reply the client holds.
+            return mConvert.StringToInteger(mClient.GetResultList);
+        }
+
+        public int GetCountOfTrack(string name)
+        {
+            string[] arg = new string[] { ((int)eMsg.Get_Track_Count).ToString(), name };
+            string COMMAND = string.Join(";", arg);
+            // A failed send returns 0, the same as a track with no entries.
+            return mClient.SendCommand(COMMAND) ? mConvert.StringToInteger(mClient.GetResultList) : 0;
+        }
+
+        public double GetLenghtOfTrack(string name, int number)
+        {
+            string[] arg = new string[] { ((int)eMsg.Get_Track_Lenght).ToString(), name, number.ToString() };
+            string COMMAND = string.Join(";", arg);
+            return mClient.SendCommand(COMMAND) ? mConvert.StringToDouble(mClient.GetResultList) : 0;
+        }
+
+        public int GetIndesOfActiveLane(string name)
+        {
+            string[] arg = new string[] { ((int)eMsg.GetTrack_ActiveLane).ToString(), name };
+            string COMMAND = string.Join(";", arg);
+            // Returns 99 on failure.
+            return mClient.SendCommand(COMMAND) ? mConvert.StringToInteger(mClient.GetResultList) : 99;
+        }
+
+        public bool ActivateLane(string name, int number)
+        {
+            string[] arg = new string[] { ((int)eMsg.SetTrack_ActiveLane).ToString(), name, number.ToString() };
+            string COMMAND = string.Join(";", arg);
+            return mClient.SendCommand(COMMAND);
+        }
+    }
+}
