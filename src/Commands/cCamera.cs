@@ -14,7 +14,7 @@ namespace MBSControl.Commands
         {
             get
             {
-                string COMMAND = ((int)eMsg.Get_Camera_List).ToString();
+                string COMMAND = ((int)cEnums.Command.GetListOfCameras).ToString();
                 bool result = mClient.SendCommand(COMMAND);
                 return mClient.GetResultList;
             }
@@ -24,7 +24,7 @@ namespace MBSControl.Commands
         {
             // Each number is reduced with a modulus and then made positive. Width and height end
             // up from 0 to 2048 (5000 becomes 904, -10 becomes 10) and compression from 0 to 100.
-            string[] arg = new string[] { ((int)eMsg.Set_Camera_Screenshot).ToString(), camName ,
+            string[] arg = new string[] { ((int)cEnums.Command.GetScreenshot).ToString(), camName ,
                 (Math.Abs(width % 2049)).ToString(), (Math.Abs(hight % 2049)).ToString(),
                 (Math.Abs(compression % 101)).ToString() };
             string COMMAND = string.Join(";", arg);
@@ -39,7 +39,7 @@ namespace MBSControl.Commands
         {
             camName = string.Empty;
             tecView = false;
-            string COMMAND = ((int)eMsg.Get_Camera_Name).ToString();
+            string COMMAND = ((int)cEnums.Command.GetNameOfActiveCamera).ToString();
             bool result = mClient.SendCommand(COMMAND);
             if (result)
             {
@@ -50,7 +50,7 @@ namespace MBSControl.Commands
 
         public bool SetActive(string camName, bool tecView)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Camera_Active).ToString(), camName, tecView ? "1" : "0" };
+            string[] arg = new string[] { ((int)cEnums.Command.ActivateCamera).ToString(), camName, tecView ? "1" : "0" };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }

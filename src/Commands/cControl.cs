@@ -6,7 +6,7 @@ namespace MBSControl.Commands
     public class cControl : cBasisClass
     {
         /// <summary>
-        /// The command number is written in as a literal, not taken from eMsg. The client's result
+        /// The command number is written in as a literal, not taken from cEnums.Command. The client's result
         /// list is returned even when the send fails, so it may still hold the previous reply.
         /// </summary>
         public List<string> GetList(int type)

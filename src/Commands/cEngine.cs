@@ -13,7 +13,7 @@ namespace MBSControl.Commands
         /// </summary>
         public double GetSpeed(string name, int type)
         {
-            string[] arg = new string[] { ((int)eMsg.Get_Engine_Speed).ToString(), name, type.ToString() };
+            string[] arg = new string[] { ((int)cEnums.Command.GetSpeedOfEngine).ToString(), name, type.ToString() };
             string varValue = string.Join(";", arg);
             bool result = mClient.SendCommand(varValue);
 
@@ -27,14 +27,14 @@ namespace MBSControl.Commands
         {
             // The speed uses double.ToString() with the current culture, unlike values sent
             // through DoubleToString, so on a comma-decimal system 1.5 goes out as "1,5".
-            string[] arg = new string[] { ((int)eMsg.Set_Engine_Speed).ToString(), name, type.ToString(), speed.ToString() };
+            string[] arg = new string[] { ((int)cEnums.Command.SetSpeedOfEngine).ToString(), name, type.ToString(), speed.ToString() };
             string varValue = string.Join(";", arg);
             return mClient.SendCommand(varValue);
         }
 
         public bool GetLightState(string name)
         {
-            string[] arg = new string[] { ((int)eMsg.Get_Engine_LightState).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.GetStateOfEngineLights).ToString(), name };
             string varValue = string.Join(";", arg);
             bool result = mClient.SendCommand(varValue);
 
@@ -48,7 +48,7 @@ namespace MBSControl.Commands
 
         public bool SetLightState(string name, bool state)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Engine_LightState).ToString(), name, state ? "1" : "0" };
+            string[] arg = new string[] { ((int)cEnums.Command.SetStateOfEngineLights).ToString(), name, state ? "1" : "0" };
             string varValue = string.Join(";", arg);
             return mClient.SendCommand(varValue);
         }

@@ -16,7 +16,7 @@ namespace MBSControl.Commands
         {
             get
             {
-                string COMMAND = ((int)eMsg.Get_Info_Version).ToString();
+                string COMMAND = ((int)cEnums.Command.GetMbsVersion).ToString();
                 bool result = mClient.SendCommand(COMMAND);
 
                 if (result)
@@ -30,7 +30,7 @@ namespace MBSControl.Commands
         {
             get
             {
-                string COMMAND = ((int)eMsg.Get_Info_Path).ToString();
+                string COMMAND = ((int)cEnums.Command.GetMbsApplicationPath).ToString();
                 bool result = mClient.SendCommand(COMMAND);
 
                 if (result)

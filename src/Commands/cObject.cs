@@ -17,7 +17,7 @@ namespace MBSControl.Commands
         {
             List<string> resultList = new List<string>();
 
-            string[] arg = new string[] { ((int)eMsg.Get_Object_List).ToString(), type.ToString() };
+            string[] arg = new string[] { ((int)cEnums.Command.GetListOfObjectNames).ToString(), type.ToString() };
             string COMMAND = string.Join(";", arg);
 
             bool result = mClient.SendCommand(COMMAND);
@@ -35,7 +35,7 @@ namespace MBSControl.Commands
 
         public int GetType(string name)
         {
-            string[] arg = new string[] { ((int)eMsg.Get_Object_Typ).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.GetTypOfObject).ToString(), name };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
 
@@ -47,7 +47,7 @@ namespace MBSControl.Commands
         public Coordinates GetPosition(string name)
         {
             Coordinates pos = new Coordinates();
-            string[] arg = new string[] { ((int)eMsg.Get_Object_Position).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.GetPositionOfObject).ToString(), name };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
 
@@ -60,7 +60,7 @@ namespace MBSControl.Commands
         {
             // SetCoordinates joins X, Y and Z with ';', so together they take up three separate
             // fields of the command.
-            string[] arg = new string[] { ((int)eMsg.Set_Object_Position).ToString(), name, mConvert.SetCoordinates(pos) };
+            string[] arg = new string[] { ((int)cEnums.Command.SetPositionOfObject).ToString(), name, mConvert.SetCoordinates(pos) };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
@@ -68,7 +68,7 @@ namespace MBSControl.Commands
         public Coordinates GetRotation(string name)
         {
             Coordinates pos = new Coordinates { };
-            string[] arg = new string[] { ((int)eMsg.Get_Object_Rotation).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.GetRotationOfObject).ToString(), name };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
 
@@ -77,7 +77,7 @@ namespace MBSControl.Commands
 
         public bool SetRotation(string name, Coordinates pos)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Object_Rotation).ToString(), name, mConvert.SetCoordinates(pos) };
+            string[] arg = new string[] { ((int)cEnums.Command.SetRotationOfObject).ToString(), name, mConvert.SetCoordinates(pos) };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
@@ -87,7 +87,7 @@ namespace MBSControl.Commands
             // Stays 0 when the command fails, so a failure cannot be told apart from a scale of 0.
             double result = 0;
 
-            string[] arg = new string[] { ((int)eMsg.Get_Object_Scale).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.GetScaleOfObject).ToString(), name };
             string COMMAND = string.Join(";", arg);
             bool isOK = mClient.SendCommand(COMMAND);
 
@@ -104,7 +104,7 @@ namespace MBSControl.Commands
         /// </summary>
         public bool SetScale(string name)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Object_Scale).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.SetScaleOfObject).ToString(), name };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
@@ -113,7 +113,7 @@ namespace MBSControl.Commands
         {
             Coordinates sizeTest = new Coordinates();
 
-            string[] arg = new string[] { ((int)eMsg.Get_Object_Size).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.GetSizeOfObject).ToString(), name };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
 
@@ -126,7 +126,7 @@ namespace MBSControl.Commands
             {
                 List<string> resultList = new List<string>();
 
-                string COMMAND = ((int)eMsg.Get_Object_Selected).ToString();
+                string COMMAND = ((int)cEnums.Command.GetNamesOfSelectedObjects).ToString();
                 bool result = mClient.SendCommand(COMMAND);
 
                 if (result)
@@ -149,7 +149,7 @@ namespace MBSControl.Commands
         {
             get
             {
-                string COMMAND = ((int)eMsg.Get_Object_Selected).ToString();
+                string COMMAND = ((int)cEnums.Command.GetNamesOfSelectedObjects).ToString();
                 bool result = mClient.SendCommand(COMMAND);
 
                 if (result)
@@ -167,7 +167,7 @@ namespace MBSControl.Commands
         {
             int count = objNames.Count;
             string[] arg = new string[count + 2];
-            arg[0] = ((int)eMsg.Set_Object_AddToGroup).ToString();
+            arg[0] = ((int)cEnums.Command.AddObjectsToSelectedObjects).ToString();
             arg[1] = replace ? "1" : "0";
             for (int i = 2; i < count + 2; ++i)
             {
@@ -192,28 +192,28 @@ namespace MBSControl.Commands
 
         public bool Add(string guid)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Object_Add).ToString(), guid };
+            string[] arg = new string[] { ((int)cEnums.Command.AddNewObject).ToString(), guid };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
 
         public bool Clone(string master, string copy)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Object_Clone).ToString(), master, copy };
+            string[] arg = new string[] { ((int)cEnums.Command.CloneObject).ToString(), master, copy };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
 
         public bool Delete(string name)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Object_Delete).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.DeleteObject).ToString(), name };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
 
         public bool Rename(string name1, string name2)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Object_Rename).ToString(), name1, name2 };
+            string[] arg = new string[] { ((int)cEnums.Command.RenameObject).ToString(), name1, name2 };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
@@ -240,28 +240,28 @@ namespace MBSControl.Commands
 
         public bool Group(string groupName)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Object_Group).ToString(), groupName };
+            string[] arg = new string[] { ((int)cEnums.Command.GroupListOfObjects).ToString(), groupName };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
 
         public bool Ungroup(string groupName)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Object_Ungroup).ToString(), groupName};
+            string[] arg = new string[] { ((int)cEnums.Command.UngroupObjectGroup).ToString(), groupName};
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
 
         public bool Link(string objNameA, string objNameB)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Object_Link).ToString(), objNameA, objNameB };
+            string[] arg = new string[] { ((int)cEnums.Command.LinkObjects).ToString(), objNameA, objNameB };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
 
         public bool Unlink(string objName)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Object_Unlink).ToString(), objName };
+            string[] arg = new string[] { ((int)cEnums.Command.UnlinkObject).ToString(), objName };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
@@ -272,7 +272,7 @@ namespace MBSControl.Commands
         /// </summary>
         public string GetLink(string objName)
         {
-            string[] arg = new string[] { ((int)eMsg.Get_Object_Link).ToString(), objName };
+            string[] arg = new string[] { ((int)cEnums.Command.GetNameOfLinkedObject).ToString(), objName };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
             return mConvert.GetFirstString(mClient.GetResultList);
@@ -287,7 +287,7 @@ namespace MBSControl.Commands
             {
                 List<string> resultList = new List<string>();
 
-                string COMMAND = ((int)eMsg.Set_Object_AnimatedList).ToString();
+                string COMMAND = ((int)cEnums.Command.GetListOfAnimatedObjects).ToString();
                 bool result = mClient.SendCommand(COMMAND);
 
                 if (result)
@@ -304,14 +304,14 @@ namespace MBSControl.Commands
 
         public bool StartAnimation(string objName, int dir, bool repeat)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Object_StartAnimation).ToString(), objName, dir.ToString(), repeat ? "1" : "0" };
+            string[] arg = new string[] { ((int)cEnums.Command.StartObjectAnimation).ToString(), objName, dir.ToString(), repeat ? "1" : "0" };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
 
         public bool StopAnimation(string objName)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Object_StopAnimation).ToString(), objName };
+            string[] arg = new string[] { ((int)cEnums.Command.StopObjectAnimation).ToString(), objName };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
@@ -322,7 +322,7 @@ namespace MBSControl.Commands
         /// </summary>
         public bool SetAnimation(string objName, bool endPos)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Project_AnimationEnable).ToString(), objName, endPos ? "1" : "0" };
+            string[] arg = new string[] { ((int)cEnums.Command.SetAnimation).ToString(), objName, endPos ? "1" : "0" };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }

@@ -14,7 +14,7 @@ namespace MBSControl.Commands
         {
             get
             {
-                string COMMAND = ((int)eMsg.Get_Project_ID).ToString();
+                string COMMAND = ((int)cEnums.Command.GetOpenProjectId).ToString();
                 bool result = mClient.SendCommand(COMMAND);
 
                 if (result)
@@ -28,7 +28,7 @@ namespace MBSControl.Commands
         {
             get
             {
-                string COMMAND = ((int)eMsg.Get_Project_Name).ToString();
+                string COMMAND = ((int)cEnums.Command.GetOpenProjectName).ToString();
                 bool result = mClient.SendCommand(COMMAND);
 
                 if (result)
@@ -46,7 +46,7 @@ namespace MBSControl.Commands
         {
             get
             {
-                string COMMAND = ((int)eMsg.Get_Project_LenghtUnit).ToString();
+                string COMMAND = ((int)cEnums.Command.GetLenghtUnit).ToString();
                 bool result = mClient.SendCommand(COMMAND);
 
                 if (result)
@@ -59,7 +59,7 @@ namespace MBSControl.Commands
             // the caller.
             set
             {
-                string[] arg = new string[] { ((int)eMsg.Set_Project_LenghtUnit).ToString(), value.ToString() };
+                string[] arg = new string[] { ((int)cEnums.Command.SetLengthUnit).ToString(), value.ToString() };
                 string COMMAND = string.Join(";", arg);
                 bool result = mClient.SendCommand(COMMAND);
             }
@@ -73,7 +73,7 @@ namespace MBSControl.Commands
         {
             get
             {
-                string COMMAND = ((int)eMsg.Get_Project_AngularUnit).ToString();
+                string COMMAND = ((int)cEnums.Command.GetAngularUnit).ToString();
                 bool result = mClient.SendCommand(COMMAND);
 
                 if (result)
@@ -84,7 +84,7 @@ namespace MBSControl.Commands
 
             set
             {
-                string[] arg = new string[] { ((int)eMsg.Set_Project_AngularUnit).ToString(), value.ToString() };
+                string[] arg = new string[] { ((int)cEnums.Command.SetAngularUnit).ToString(), value.ToString() };
                 string COMMAND = string.Join(";", arg);
                 bool result = mClient.SendCommand(COMMAND);
             }
@@ -97,13 +97,13 @@ namespace MBSControl.Commands
         {
             get
             {
-                string COMMAND = ((int)eMsg.Get_Project_AnimationEnable).ToString();
+                string COMMAND = ((int)cEnums.Command.IsAnimationOn).ToString();
                 return mClient.SendCommand(COMMAND) ? mConvert.StringToBool(mClient.GetResultList) : false;
             }
 
             set
             {
-                string[] arg = new string[] { ((int)eMsg.Set_Project_AnimationEnable).ToString(), value ? "1" : "0" };
+                string[] arg = new string[] { ((int)cEnums.Command.SetAnimation).ToString(), value ? "1" : "0" };
                 string COMMAND = string.Join(";", arg);
                 bool result = mClient.SendCommand(COMMAND);
             }
@@ -113,7 +113,7 @@ namespace MBSControl.Commands
         {
             get
             {
-                string COMMAND = ((int)eMsg.Get_Project_SoundEnable).ToString();
+                string COMMAND = ((int)cEnums.Command.IsSoundOn).ToString();
                 return mClient.SendCommand(COMMAND) ? mConvert.StringToBool(mClient.GetResultList) : false;
             }
 
@@ -121,7 +121,7 @@ namespace MBSControl.Commands
             // of the getter just above.
             set
             {
-                string[] arg = new string[] { ((int)eMsg.Set_Project_SoundEnable).ToString(), value ? "0" : "1" };
+                string[] arg = new string[] { ((int)cEnums.Command.SetSound).ToString(), value ? "0" : "1" };
                 string COMMAND = string.Join(";", arg);
                 bool result = mClient.SendCommand(COMMAND);
             }
@@ -131,7 +131,7 @@ namespace MBSControl.Commands
         {
             // The seconds go through DoubleToString, so they always use the invariant '.' decimal
             // separator.
-            string[] arg = new string[] { ((int)eMsg.Project_AnimationStartOverTime).ToString(), mConvert.DoubleToString(seconds) };
+            string[] arg = new string[] { ((int)cEnums.Command.AnimationOverTime).ToString(), mConvert.DoubleToString(seconds) };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }

@@ -12,14 +12,14 @@ namespace MBSControl.Commands
             // send fails.
             List<string> tmp = new List<string>();
             tmp.Add("Error");
-            string[] arg = new string[] { ((int)eMsg.Get_Track_List).ToString(), type.ToString() };
+            string[] arg = new string[] { ((int)cEnums.Command.GetListOfTracks).ToString(), type.ToString() };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND) ? mClient.GetResultList : tmp;
         }
 
         public int GetType(string name)
         {
-            string[] arg = new string[] { ((int)eMsg.Get_Track_Type).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.GetTypeOfTrack).ToString(), name };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
             // The send result is ignored here, unlike the other readers in this class, so the
@@ -29,7 +29,7 @@ namespace MBSControl.Commands
 
         public int GetCountOfTrack(string name)
         {
-            string[] arg = new string[] { ((int)eMsg.Get_Track_Count).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.GetCountOfTrackLanes).ToString(), name };
             string COMMAND = string.Join(";", arg);
             // A failed send returns 0, the same as a track with no entries.
             return mClient.SendCommand(COMMAND) ? mConvert.StringToInteger(mClient.GetResultList) : 0;
@@ -37,14 +37,14 @@ namespace MBSControl.Commands
 
         public double GetLenghtOfTrack(string name, int number)
         {
-            string[] arg = new string[] { ((int)eMsg.Get_Track_Lenght).ToString(), name, number.ToString() };
+            string[] arg = new string[] { ((int)cEnums.Command.GetLenghtOfTrackLane).ToString(), name, number.ToString() };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND) ? mConvert.StringToDouble(mClient.GetResultList) : 0;
         }
 
         public int GetIndesOfActiveLane(string name)
         {
-            string[] arg = new string[] { ((int)eMsg.GetTrack_ActiveLane).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.GetIndexOfActiveTrackLane).ToString(), name };
             string COMMAND = string.Join(";", arg);
             // Returns 99 on failure.
             return mClient.SendCommand(COMMAND) ? mConvert.StringToInteger(mClient.GetResultList) : 99;
@@ -52,7 +52,7 @@ namespace MBSControl.Commands
 
         public bool ActivateLane(string name, int number)
         {
-            string[] arg = new string[] { ((int)eMsg.SetTrack_ActiveLane).ToString(), name, number.ToString() };
+            string[] arg = new string[] { ((int)cEnums.Command.ActivateTrackLane).ToString(), name, number.ToString() };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }

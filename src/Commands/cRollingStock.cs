@@ -14,7 +14,7 @@ namespace MBSControl.Commands
         /// </summary>
         public List<string> GetList(int type, string trackName, int lane)
         {
-            string[] arg = new string[] { ((int)eMsg.Get_VehicleMU_List).ToString(), type.ToString(), trackName , lane.ToString() };
+            string[] arg = new string[] { ((int)cEnums.Command.GetListOfRollingStock).ToString(), type.ToString(), trackName , lane.ToString() };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
             return  mClient.GetResultList;
@@ -22,7 +22,7 @@ namespace MBSControl.Commands
 
         public List<string> GetList(int type, string trackName)
         {
-            string[] arg = new string[] { ((int)eMsg.Get_VehicleMU_List).ToString(), type.ToString(), trackName };
+            string[] arg = new string[] { ((int)cEnums.Command.GetListOfRollingStock).ToString(), type.ToString(), trackName };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
 
@@ -31,7 +31,7 @@ namespace MBSControl.Commands
 
         public List<string> GetList(int type)
         {
-            string[] arg = new string[] { ((int)eMsg.Get_VehicleMU_List).ToString(), type.ToString() };
+            string[] arg = new string[] { ((int)cEnums.Command.GetListOfRollingStock).ToString(), type.ToString() };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
 
@@ -40,7 +40,7 @@ namespace MBSControl.Commands
 
         public int GetType(string name)
         {
-            string[] arg = new string[] { ((int)eMsg.Get_VehicleMU_Type).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.GetTypeOfRollingStock).ToString(), name };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
 
@@ -54,7 +54,7 @@ namespace MBSControl.Commands
         /// </summary>
         public bool GetTrack(string name, out string trackName, out int lane, out double relPos, out int direction)
         {
-            string[] arg = new string[] { ((int)eMsg.Get_VehicleMU_Track).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.GetTrackOfRollingStock).ToString(), name };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
 

@@ -12,7 +12,7 @@ namespace MBSControl.Commands
         {
             get
             {
-                string COMMAND = ((int)eMsg.Get_Signal_List).ToString();
+                string COMMAND = ((int)cEnums.Command.GetListOfSignals).ToString();
                 bool result = mClient.SendCommand(COMMAND);
                 return mClient.GetResultList;
             }
@@ -23,7 +23,7 @@ namespace MBSControl.Commands
         /// </summary>
         public bool GetState(string name)
         {
-            string[] arg = new string[] { ((int)eMsg.Get_Signal_State).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.GetStateOfSignal).ToString(), name };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
             return result ? mConvert.StringToBool(mClient.GetResultList) : false;
@@ -31,7 +31,7 @@ namespace MBSControl.Commands
 
         public bool SetState(string name, bool state)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Signal_State).ToString(), name, state ? "1" : "0" };
+            string[] arg = new string[] { ((int)cEnums.Command.SetStateOfSignal).ToString(), name, state ? "1" : "0" };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }

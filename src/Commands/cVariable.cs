@@ -13,7 +13,7 @@ namespace MBSControl.Commands
                 List<Variable> varList = new List<Variable>();
                 Variable tmp;
 
-                string COMMAND = ((int)eMsg.Get_Variable_List).ToString();
+                string COMMAND = ((int)cEnums.Command.ListOfVariables).ToString();
                 // The list is read only when the reply has at least two fields. The reply is taken
                 // as alternating name and value fields, so with an odd count the last i + 1 goes
                 // out of range.
@@ -44,7 +44,7 @@ namespace MBSControl.Commands
 
         public double GetValue(string varName)
         {
-            string[] arg = new string[] { ((int)eMsg.Get_Variable_Value).ToString(), varName };
+            string[] arg = new string[] { ((int)cEnums.Command.GetValueOfVariable).ToString(), varName };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
             if (result)
@@ -66,7 +66,7 @@ namespace MBSControl.Commands
 
         public bool SetValue(string varName, double varValue)
         {
-            string[] arg = new string[] { ((int)eMsg.Set_Variable_Value).ToString(), varName, mConvert.DoubleToString(varValue) };
+            string[] arg = new string[] { ((int)cEnums.Command.SetValueOfVariable).ToString(), varName, mConvert.DoubleToString(varValue) };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
