@@ -232,8 +232,7 @@ namespace MBSControl.Client
 
             if (mIsConnected != m_LastCoonectionState)
             {
-                // Handlers are notified before the last state is stored; the value passed is
-                // !m_HasDisconnected, not mIsConnected.
+                // Handlers are notified before the last state is stored.
                 OnConnectionStateChanged();
 
                 m_LastCoonectionState = mIsConnected;
@@ -261,7 +260,7 @@ namespace MBSControl.Client
         {
             if (UpdateConnectionState != null)
             {
-                UpdateConnectionState(!m_HasDisconnected);
+                UpdateConnectionState(mIsConnected);
             }
         }
         #endregion

@@ -100,11 +100,11 @@ namespace MBSControl.Commands
         }
 
         /// <summary>
-        /// Only the name is sent; no scale value goes with this command.
+        /// The name and the scale value are sent.
         /// </summary>
-        public bool SetScale(string name)
+        public bool SetScale(string name, double scale)
         {
-            string[] arg = new string[] { ((int)cEnums.Command.SetScaleOfObject).ToString(), name };
+            string[] arg = new string[] { ((int)cEnums.Command.SetScaleOfObject).ToString(), name, mConvert.DoubleToString(scale) };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
@@ -317,12 +317,11 @@ namespace MBSControl.Commands
         }
 
         /// <summary>
-        /// This sends the number from eMsg.Set_Project_AnimationEnable, with the object name and
-        /// end-position flag as extra fields.
+        /// Sets the object's animation to its start (false) or end (true) position.
         /// </summary>
         public bool SetAnimation(string objName, bool endPos)
         {
-            string[] arg = new string[] { ((int)cEnums.Command.SetAnimation).ToString(), objName, endPos ? "1" : "0" };
+            string[] arg = new string[] { ((int)cEnums.Command.ResetObjectAnimation).ToString(), objName, endPos ? "1" : "0" };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }

@@ -117,11 +117,9 @@ namespace MBSControl.Commands
                 return mClient.SendCommand(COMMAND) ? mConvert.StringToBool(mClient.GetResultList) : false;
             }
 
-            // This setter sends "0" for true and "1" for false, the reverse of AnimationEnable and
-            // of the getter just above.
             set
             {
-                string[] arg = new string[] { ((int)cEnums.Command.SetSound).ToString(), value ? "0" : "1" };
+                string[] arg = new string[] { ((int)cEnums.Command.SetSound).ToString(), value ? "1" : "0" };
                 string COMMAND = string.Join(";", arg);
                 bool result = mClient.SendCommand(COMMAND);
             }
