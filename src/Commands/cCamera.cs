@@ -23,7 +23,7 @@ namespace MBSControl.Commands
         public string GetScreenshot(string camName, int width, int hight, int compression)
         {
             // Each number is reduced with a modulus and then made positive. Width and height end
-            // up from 0 to 2048 (5000 becomes 904, -10 becomes 10) and compression from 0 to 100.
+            // up from 0 to 2048 (5000 becomes 902, -10 becomes 10) and compression from 0 to 100.
             string[] arg = new string[] { ((int)cEnums.Command.GetScreenshot).ToString(), camName ,
                 (Math.Abs(width % 2049)).ToString(), (Math.Abs(hight % 2049)).ToString(),
                 (Math.Abs(compression % 101)).ToString() };
