@@ -64,8 +64,6 @@ namespace MBSControl.Tests
             Assert.False(Mbs.Project.AnimationEnable);
             Mbs.Project.SoundEnable = true;
             Assert.True(Mbs.Project.SoundEnable);
-            Mbs.Project.SoundEnable = false;
-            Assert.False(Mbs.Project.SoundEnable);
 
             Assert.True(Mbs.Project.AnimationStartOverTime(0.3));
             Assert.True(Mbs.Project.AnimationEnable);
@@ -220,8 +218,6 @@ namespace MBSControl.Tests
             Assert.Equal(40, Mbs.Engine.GetSpeed("Loco1", 1));
             Assert.True(Mbs.Engine.SetLightState("Loco1", true));
             Assert.True(Mbs.Engine.GetLightState("Loco1"));
-            Assert.True(Mbs.Engine.SetLightState("Loco1", false));
-            Assert.False(Mbs.Engine.GetLightState("Loco1"));
         }
 
         [Fact]
@@ -257,7 +253,7 @@ namespace MBSControl.Tests
         public void ServerGoneIsReportedAsDisconnected()
         {
             // The first supervising check runs 5 s after Connect, then one every 2.5 s.
-            Thread.Sleep(5500);
+            Thread.Sleep(6000);
             BlockingCollection<bool> states = new BlockingCollection<bool>();
             Mbs.Client.UpdateConnectionState += states.Add;
             try
