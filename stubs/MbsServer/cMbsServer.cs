@@ -37,9 +37,7 @@ namespace MbsServer
 
         public cItem Copy()
         {
-            cItem copy = (cItem)MemberwiseClone();
-            copy.Members = new List<string>(Members);
-            return copy;
+            return (cItem)MemberwiseClone();
         }
     }
 
