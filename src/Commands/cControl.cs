@@ -38,9 +38,7 @@ namespace MBSControl.Commands
 
         public bool SetValue(string name, double value)
         {
-            // value.ToString() follows the current culture, so a comma-decimal system sends "2,5"
-            // where DoubleToString would send "2.5".
-            string[] arg = new string[] { "453", name, value.ToString() };
+            string[] arg = new string[] { "453", name, mConvert.DoubleToString(value) };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }

@@ -25,9 +25,7 @@ namespace MBSControl.Commands
 
         public bool SetSpeed(string name, int type, double speed)
         {
-            // The speed uses double.ToString() with the current culture, unlike values sent
-            // through DoubleToString, so on a comma-decimal system 1.5 goes out as "1,5".
-            string[] arg = new string[] { ((int)cEnums.Command.SetSpeedOfEngine).ToString(), name, type.ToString(), speed.ToString() };
+            string[] arg = new string[] { ((int)cEnums.Command.SetSpeedOfEngine).ToString(), name, type.ToString(), mConvert.DoubleToString(speed) };
             string varValue = string.Join(";", arg);
             return mClient.SendCommand(varValue);
         }

@@ -2,6 +2,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using MbsServer;
@@ -237,6 +238,24 @@ namespace MBSControl.Tests
             Assert.True(Mbs.Control.SetValue("Dial1", 7));
             Assert.Equal("210;Dial1;7", WaitForEvent("210"));
             Assert.Equal(7, Mbs.Control.GetValue("Dial1"));
+        }
+
+        [Fact]
+        public void FractionalValuesOnACommaDecimalSystem()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.True(Mbs.Control.SetValue("Dial1", 2.5));
+                Assert.Equal(2.5, Mbs.Control.GetValue("Dial1"));
+                Assert.True(Mbs.Engine.SetSpeed("Loco1", 1, 12.5));
+                Assert.Equal(12.5, Mbs.Engine.GetSpeed("Loco1", 1));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
