@@ -70,8 +70,8 @@ namespace MBSControl.Client
         private Timer mSupervisingTimer;
         #endregion
         /// <summary>
-        /// True before the first Connect and after Disconnect or a ProjectClosed event; Connect and
-        /// SendCommand both test it first.
+        /// True before the first Connect and after Disconnect, a ProjectClosed event or the end of
+        /// the event stream; Connect and SendCommand both test it first.
         /// </summary>
         private bool m_HasDisconnected = true;
         private TcpClient m_CommandClient = null;
@@ -129,12 +129,15 @@ namespace MBSControl.Client
             // throws without touching the network.
             checkCanRun(IP, Port1, Port2);
 
+            // Closes what a ProjectClosed event or a lost connection left open.
+            Disconnect();
+
             m_CommandClient = new TcpClient();
             m_EventClient = new TcpClient();
             try
             {
-                // The command connection is opened before the event connection; if the event
-                // connect fails, the command client is left open and the flag stays true.
+                // The command connection is opened before the event connection; if either connect
+                // fails, both clients are closed and the flag stays true.
                 m_CommandClient.Connect(IP, Port1);
                 m_CommandStream = m_CommandClient.GetStream();
                 m_CommandWriter = new StreamWriter(m_CommandStream);
@@ -146,6 +149,8 @@ namespace MBSControl.Client
             }
             catch (Exception exp)
             {
+                m_CommandClient.Close();
+                m_EventClient.Close();
                 // Only the message is kept; the original exception type and stack are lost.
                 throw (new MbsClientException(exp.Message));
             }
@@ -180,7 +185,9 @@ namespace MBSControl.Client
         #region --- Disconnect ---
         public bool Disconnect()
         {
-            if (m_HasDisconnected)
+            // The timer exists from a successful Connect until here, so the sockets are still open
+            // after a ProjectClosed event or a lost connection.
+            if (m_HasDisconnected && mSupervisingTimer == null)
             {
                 return (true);
             }
@@ -192,6 +199,7 @@ namespace MBSControl.Client
             // The timer is disposed before the sockets close; a callback already running can still
             // touch the closed clients.
             mSupervisingTimer.Dispose();
+            mSupervisingTimer = null;
 
             m_CommandClient.Close();
             m_CommandStream.Close();
@@ -272,8 +280,8 @@ namespace MBSControl.Client
             String scr = String.Empty;
             try
             {
-                // Runs until a disconnect is flagged, the stream ends (null line) or any exception
-                // occurs; all errors end the thread silently.
+                // Runs until a disconnect is flagged, the stream ends (null line) or reading fails;
+                // a handler's exception is caught and the next event is read.
                 while (!m_HasDisconnected)
                 {
                     scr = m_EventReader.ReadLine();
@@ -287,7 +295,11 @@ namespace MBSControl.Client
                         {
                             // Raised on this event thread, so Windows Forms handlers must marshal
                             // to the UI thread themselves.
-                            UpdateEventText(scr);
+                            try
+                            {
+                                UpdateEventText(scr);
+                            }
+                            catch (Exception) { }
                         }
 
                         String[] eventArr = scr.Split(';');
@@ -303,6 +315,13 @@ namespace MBSControl.Client
             catch (ThreadAbortException) { }
             catch (System.IO.IOException) { }
             catch (Exception) { }
+
+            // The end of the stream marks the client disconnected, unless Disconnect has already
+            // let go of this thread and a new Connect may be running.
+            if (EventThread == Thread.CurrentThread)
+            {
+                m_HasDisconnected = true;
+            }
         }
         #endregion
 

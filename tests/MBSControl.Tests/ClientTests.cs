@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using MBSControl;
 using MBSControl.Client;
 using Xunit;
@@ -24,6 +25,27 @@ namespace MBSControl.Tests
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
             Assert.Throws<MbsClientException>(() => client.Connect("localhost", port, port));
+        }
+
+        [Fact]
+        public void DisconnectAfterProjectClosedClosesTheConnection()
+        {
+            TcpListener commands = new TcpListener(IPAddress.Loopback, 0), events = new TcpListener(IPAddress.Loopback, 0);
+            commands.Start();
+            events.Start();
+            cClient client = cMBS.Instance.Client;
+            Assert.True(client.Connect("localhost", ((IPEndPoint)commands.LocalEndpoint).Port, ((IPEndPoint)events.LocalEndpoint).Port));
+            using (TcpClient command = commands.AcceptTcpClient())
+            using (TcpClient eventSender = events.AcceptTcpClient())
+            {
+                eventSender.GetStream().Write(new byte[] { (byte)'2', (byte)'1', (byte)'\n' }, 0, 3);
+                Thread.Sleep(200);
+                Assert.True(client.Disconnect());
+                command.ReceiveTimeout = 5000;
+                Assert.Equal(0, command.GetStream().Read(new byte[1], 0, 1));
+            }
+            commands.Stop();
+            events.Stop();
         }
 
         [Fact]

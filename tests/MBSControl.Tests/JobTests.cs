@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
+using MBSControl.Client;
 using MbsServer;
 using Xunit;
 using static MBSControl.MBS_Structures;
@@ -33,8 +34,20 @@ namespace MBSControl.Tests
         [Fact]
         public void EventsArriveAndProjectClosedDisconnects()
         {
-            Assert.True(Mbs.Variable.SetValue("Counter", 4));
-            Assert.Equal("60;Counter;4", WaitForEvent("60"));
+            // A handler that throws does not stop the events that follow.
+            cClient.EventNotification fail = text => { throw new System.InvalidOperationException(text); };
+            Mbs.Client.UpdateEventText += fail;
+            try
+            {
+                Assert.True(Mbs.Variable.SetValue("Counter", 4));
+                Assert.Equal("60;Counter;4", WaitForEvent("60"));
+                Assert.True(Mbs.Variable.SetValue("Counter", 5));
+                Assert.Equal("60;Counter;5", WaitForEvent("60"));
+            }
+            finally
+            {
+                Mbs.Client.UpdateEventText -= fail;
+            }
 
             Server.Close();
             Assert.Equal("21", WaitForEvent("21"));
@@ -281,6 +294,7 @@ namespace MBSControl.Tests
                 bool state;
                 Assert.True(states.TryTake(out state, 4000));
                 Assert.False(state);
+                Assert.False(Mbs.Client.SendCommand("1"));
             }
             finally
             {
