@@ -266,16 +266,12 @@ namespace MBSControl.Commands
             return mClient.SendCommand(COMMAND);
         }
 
-        /// <summary>
-        /// The send result is ignored, so after a failure this returns the first field of whatever
-        /// reply the client still holds.
-        /// </summary>
         public string GetLink(string objName)
         {
             string[] arg = new string[] { ((int)cEnums.Command.GetNameOfLinkedObject).ToString(), objName };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
-            return mConvert.GetFirstString(mClient.GetResultList);
+            return result ? mConvert.GetFirstString(mClient.GetResultList) : "Error";
         }
 
         /// <summary>

@@ -22,9 +22,8 @@ namespace MBSControl.Commands
             string[] arg = new string[] { ((int)cEnums.Command.GetTypeOfTrack).ToString(), name };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
-            // The send result is ignored here, unlike the other readers in this class, so the
-            // value is parsed from whatever reply the client holds.
-            return mConvert.StringToInteger(mClient.GetResultList);
+            // Returns 99 on failure.
+            return result ? mConvert.StringToInteger(mClient.GetResultList) : 99;
         }
 
         public int GetCountOfTrack(string name)
