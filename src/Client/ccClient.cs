@@ -185,8 +185,8 @@ namespace MBSControl.Client
         #region --- Disconnect ---
         public bool Disconnect()
         {
-            // The timer exists from a successful Connect until here, so the sockets are still open
-            // after a ProjectClosed event or a lost connection.
+            // The timer lives from a successful Connect until here, so while it exists the sockets
+            // are open, even after a ProjectClosed event or a lost connection.
             if (m_HasDisconnected && mSupervisingTimer == null)
             {
                 return (true);
