@@ -6,12 +6,12 @@ namespace MBSControl.Commands
     public class cControl : cBasisClass
     {
         /// <summary>
-        /// The command number is written in as a literal, not taken from cEnums.Command. The client's result
-        /// list is returned even when the send fails, so it may still hold the previous reply.
+        /// The client's result list is returned even when the send fails, so it may still hold the
+        /// previous reply.
         /// </summary>
         public List<string> GetList(int type)
         {
-            string[] arg = new string[] { "450", type.ToString() };
+            string[] arg = new string[] { ((int)cEnums.Command.GetListOfControl).ToString(), type.ToString() };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
             return mClient.GetResultList;
@@ -19,7 +19,7 @@ namespace MBSControl.Commands
 
         public int GetType(string name)
         {
-            string[] arg = new string[] { "451", name };
+            string[] arg = new string[] { ((int)cEnums.Command.GetTypeOfControl).ToString(), name };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
 
@@ -29,7 +29,7 @@ namespace MBSControl.Commands
 
         public double GetValue(string name)
         {
-            string[] arg = new string[] { "452", name };
+            string[] arg = new string[] { ((int)cEnums.Command.GetValueOfControl).ToString(), name };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
             // A failed read returns 0, the same as a real value of 0.
@@ -38,7 +38,7 @@ namespace MBSControl.Commands
 
         public bool SetValue(string name, double value)
         {
-            string[] arg = new string[] { "453", name, mConvert.DoubleToString(value) };
+            string[] arg = new string[] { ((int)cEnums.Command.SetValueOfControl).ToString(), name, mConvert.DoubleToString(value) };
             string COMMAND = string.Join(";", arg);
             return mClient.SendCommand(COMMAND);
         }
