@@ -38,7 +38,7 @@ namespace MBSControl
         /// <param name="control"></param>
         /// <param name="action"></param>
         /// <example>
-        /// control.ExecuteThreadSafe(() => textstaffBox.Text = &quot;test&quot;);
+        /// control.ExecuteThreadSafe(() => textBox.Text = &quot;test&quot;);
         /// </example>
         public static void ExecuteThreadSafe(this Control control, Action action)
         {

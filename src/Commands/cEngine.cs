@@ -14,8 +14,8 @@ namespace MBSControl.Commands
         public double GetSpeed(string name, int type)
         {
             string[] arg = new string[] { ((int)cEnums.Command.GetSpeedOfEngine).ToString(), name, type.ToString() };
-            string varValue = string.Join(";", arg);
-            bool result = mClient.SendCommand(varValue);
+            string COMMAND = string.Join(";", arg);
+            bool result = mClient.SendCommand(COMMAND);
 
             if (result)
                 return mConvert.StringToDouble(mClient.GetResultList[0]);
@@ -26,15 +26,15 @@ namespace MBSControl.Commands
         public bool SetSpeed(string name, int type, double speed)
         {
             string[] arg = new string[] { ((int)cEnums.Command.SetSpeedOfEngine).ToString(), name, type.ToString(), mConvert.DoubleToString(speed) };
-            string varValue = string.Join(";", arg);
-            return mClient.SendCommand(varValue);
+            string COMMAND = string.Join(";", arg);
+            return mClient.SendCommand(COMMAND);
         }
 
         public bool GetLightState(string name)
         {
             string[] arg = new string[] { ((int)cEnums.Command.GetStateOfEngineLights).ToString(), name };
-            string varValue = string.Join(";", arg);
-            bool result = mClient.SendCommand(varValue);
+            string COMMAND = string.Join(";", arg);
+            bool result = mClient.SendCommand(COMMAND);
 
             // Only a first reply field of exactly "1" counts as on; any other reply reads as off,
             // as does a failed command.
@@ -47,8 +47,8 @@ namespace MBSControl.Commands
         public bool SetLightState(string name, bool state)
         {
             string[] arg = new string[] { ((int)cEnums.Command.SetStateOfEngineLights).ToString(), name, state ? "1" : "0" };
-            string varValue = string.Join(";", arg);
-            return mClient.SendCommand(varValue);
+            string COMMAND = string.Join(";", arg);
+            return mClient.SendCommand(COMMAND);
         }
 
         #endregion

@@ -111,13 +111,13 @@ namespace MBSControl.Commands
 
         public Coordinates GetSize(string name)
         {
-            Coordinates sizeTest = new Coordinates();
+            Coordinates size = new Coordinates();
 
             string[] arg = new string[] { ((int)cEnums.Command.GetSizeOfObject).ToString(), name };
             string COMMAND = string.Join(";", arg);
             bool result = mClient.SendCommand(COMMAND);
 
-            return result ? mConvert.GetCoordinates(mClient.GetResultList) : sizeTest;
+            return result ? mConvert.GetCoordinates(mClient.GetResultList) : size;
         }
 
         public List<string> GetSelected
