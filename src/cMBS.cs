@@ -82,8 +82,7 @@ namespace MBSControl
             {
                 string myVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
-                string info = myVersion;
-                string[] arg = new string[] { "MBS_Control", info.Split('.')[0], info.Split('.')[1] };
+                string[] arg = new string[] { "MBS_Control", myVersion.Split('.')[0], myVersion.Split('.')[1] };
 
                 return string.Format("{0} v{1}.{2}", arg);
             }

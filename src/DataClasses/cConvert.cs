@@ -25,7 +25,6 @@ namespace MBSControl.DataClasses
         public Coordinates GetCoordinates(List<string> resultList)
         {
             Coordinates pos;
-            CultureInfo cInfo = CultureInfo.CurrentCulture;
 
             pos.X = StringToDouble(resultList[0]);
             pos.Y = StringToDouble(resultList[1]);
