@@ -83,22 +83,22 @@ namespace MbsServer
                 switch (f[0])
                 {
                     case "project": mProjectId = f[1]; mProjectName = f[2]; break;
-                    case "variable": mVariables[f[1]] = D(f[2]); break;
+                    case "variable": mVariables[f[1]] = ParseDouble(f[2]); break;
                     case "object":
-                        item.Typ = I(f[2]); item.Position = Coords(f, 3); item.Size = Coords(f, 6);
+                        item.Typ = ParseInt(f[2]); item.Position = Coords(f, 3); item.Size = Coords(f, 6);
                         mObjects[f[1]] = item;
                         break;
                     case "track":
-                        item.Typ = I(f[2]); item.Lengths = f.Skip(3).Select(D).ToArray();
+                        item.Typ = ParseInt(f[2]); item.Lengths = f.Skip(3).Select(ParseDouble).ToArray();
                         mTracks[f[1]] = item;
                         break;
                     case "rollingstock":
-                        item.Typ = I(f[2]); item.Track = f[3]; item.Lane = I(f[4]);
-                        item.RelPos = D(f[5]); item.Direction = I(f[6]);
+                        item.Typ = ParseInt(f[2]); item.Track = f[3]; item.Lane = ParseInt(f[4]);
+                        item.RelPos = ParseDouble(f[5]); item.Direction = ParseInt(f[6]);
                         mRollingStock[f[1]] = item;
                         break;
-                    case "signal": item.Value = I(f[2]); mSignals[f[1]] = item; break;
-                    case "control": item.Typ = I(f[2]); item.Value = D(f[3]); mControls[f[1]] = item; break;
+                    case "signal": item.Value = ParseInt(f[2]); mSignals[f[1]] = item; break;
+                    case "control": item.Typ = ParseInt(f[2]); item.Value = ParseDouble(f[3]); mControls[f[1]] = item; break;
                     case "camera": mCameras.Add(f[1]); break;
                     case "animated": Find(mObjects, f[1]).Animation = "stopped"; break;
                     default: throw new FormatException("Unknown layout line: " + line);
@@ -119,7 +119,7 @@ namespace MbsServer
                 string[] a = line.Split(';');
                 lock (mLock)
                 {
-                    return string.Join(";", new[] { "1" }.Concat(Run((cEnums.Command)I(a[0]), a)));
+                    return string.Join(";", new[] { "1" }.Concat(Run((cEnums.Command)ParseInt(a[0]), a)));
                 }
             }
             catch (Exception exp)
@@ -133,44 +133,44 @@ namespace MbsServer
             cItem o;
             switch (code)
             {
-                case cEnums.Command.GetMbsVersion: return L(Assembly.GetExecutingAssembly().GetName().Version);
-                case cEnums.Command.GetMbsApplicationPath: return L(Assembly.GetExecutingAssembly().Location);
-                case cEnums.Command.GetOpenProjectId: return L(mProjectId);
-                case cEnums.Command.GetOpenProjectName: return L(mProjectName);
-                case cEnums.Command.GetLenghtUnit: return L(mLengthUnit);
-                case cEnums.Command.SetLengthUnit: mLengthUnit = InRange(a[1], 4); return L();
-                case cEnums.Command.GetAngularUnit: return L(mAngularUnit);
-                case cEnums.Command.SetAngularUnit: mAngularUnit = InRange(a[1], 1); return L();
-                case cEnums.Command.IsAnimationOn: return L(mAnimation);
-                case cEnums.Command.SetAnimation: mAnimation = Flag(a[1]); return L();
-                case cEnums.Command.IsSoundOn: return L(mSound);
-                case cEnums.Command.SetSound: mSound = Flag(a[1]); return L();
+                case cEnums.Command.GetMbsVersion: return Fields(Assembly.GetExecutingAssembly().GetName().Version);
+                case cEnums.Command.GetMbsApplicationPath: return Fields(Assembly.GetExecutingAssembly().Location);
+                case cEnums.Command.GetOpenProjectId: return Fields(mProjectId);
+                case cEnums.Command.GetOpenProjectName: return Fields(mProjectName);
+                case cEnums.Command.GetLenghtUnit: return Fields(mLengthUnit);
+                case cEnums.Command.SetLengthUnit: mLengthUnit = InRange(a[1], 4); return Fields();
+                case cEnums.Command.GetAngularUnit: return Fields(mAngularUnit);
+                case cEnums.Command.SetAngularUnit: mAngularUnit = InRange(a[1], 1); return Fields();
+                case cEnums.Command.IsAnimationOn: return Fields(mAnimation);
+                case cEnums.Command.SetAnimation: mAnimation = Flag(a[1]); return Fields();
+                case cEnums.Command.IsSoundOn: return Fields(mSound);
+                case cEnums.Command.SetSound: mSound = Flag(a[1]); return Fields();
 
-                case cEnums.Command.ListOfVariables: return mVariables.SelectMany(v => L(v.Key, v.Value)).ToList();
-                case cEnums.Command.GetValueOfVariable: return L(Find(mVariables, a[1]));
+                case cEnums.Command.ListOfVariables: return mVariables.SelectMany(v => Fields(v.Key, v.Value)).ToList();
+                case cEnums.Command.GetValueOfVariable: return Fields(Find(mVariables, a[1]));
                 case cEnums.Command.SetValueOfVariable:
-                    mVariables[a[1]] = D(a[2]);
+                    mVariables[a[1]] = ParseDouble(a[2]);
                     Event(cEnums.Event.ValueOfVariableChanged, a[1], mVariables[a[1]]);
-                    return L();
+                    return Fields();
                 case cEnums.Command.AnimationOverTime:
-                    int milliseconds = (int)(D(a[1]) * 1000);
+                    int milliseconds = (int)(ParseDouble(a[1]) * 1000);
                     if (mCountdown != null)
                         mCountdown.Dispose();
                     mCountdown = new Timer(CountdownFinished, null, milliseconds, Timeout.Infinite);
                     mAnimation = true;
-                    return L();
+                    return Fields();
 
                 case cEnums.Command.GetListOfObjectNames: return Names(mObjects, a[1], typeof(cEnums.ObjectTyp));
-                case cEnums.Command.GetTypOfObject: return L(Find(mObjects, a[1]).Typ);
-                case cEnums.Command.GetPositionOfObject: return L(Find(mObjects, a[1]).Position);
-                case cEnums.Command.SetPositionOfObject: Find(mObjects, a[1]).Position = Coords(a, 2); return L();
-                case cEnums.Command.GetRotationOfObject: return L(Find(mObjects, a[1]).Rotation);
-                case cEnums.Command.SetRotationOfObject: Find(mObjects, a[1]).Rotation = Coords(a, 2); return L();
-                case cEnums.Command.GetScaleOfObject: return L(Find(mObjects, a[1]).Scale);
-                case cEnums.Command.SetScaleOfObject: Find(mObjects, a[1]).Scale = D(a[2]); return L();
+                case cEnums.Command.GetTypOfObject: return Fields(Find(mObjects, a[1]).Typ);
+                case cEnums.Command.GetPositionOfObject: return Fields(Find(mObjects, a[1]).Position);
+                case cEnums.Command.SetPositionOfObject: Find(mObjects, a[1]).Position = Coords(a, 2); return Fields();
+                case cEnums.Command.GetRotationOfObject: return Fields(Find(mObjects, a[1]).Rotation);
+                case cEnums.Command.SetRotationOfObject: Find(mObjects, a[1]).Rotation = Coords(a, 2); return Fields();
+                case cEnums.Command.GetScaleOfObject: return Fields(Find(mObjects, a[1]).Scale);
+                case cEnums.Command.SetScaleOfObject: Find(mObjects, a[1]).Scale = ParseDouble(a[2]); return Fields();
                 case cEnums.Command.GetSizeOfObject:
                     o = Find(mObjects, a[1]);
-                    return L(o.Size.Select(s => s * o.Scale).ToArray());
+                    return Fields(o.Size.Select(s => s * o.Scale).ToArray());
 
                 case cEnums.Command.GetNamesOfSelectedObjects: return new List<string>(mSelection);
                 case cEnums.Command.AddObjectsToSelectedObjects:
@@ -179,100 +179,100 @@ namespace MbsServer
                     if (Flag(a[1]))
                         mSelection.Clear();
                     mSelection.AddRange(names.Where(n => !mSelection.Contains(n)));
-                    return L();
+                    return Fields();
 
                 case cEnums.Command.AddNewObject:
                     Add(a.Length > 2 ? a[2] : a[1], new cItem { Typ = (int)cEnums.ObjectTyp.GeneralModel });
-                    return L();
-                case cEnums.Command.CloneObject: Add(a[2], Find(mObjects, a[1]).Copy()); return L();
-                case cEnums.Command.DeleteObject: Remove(a[1]); return L();
+                    return Fields();
+                case cEnums.Command.CloneObject: Add(a[2], Find(mObjects, a[1]).Copy()); return Fields();
+                case cEnums.Command.DeleteObject: Remove(a[1]); return Fields();
                 case cEnums.Command.RenameObject:
                     o = Find(mObjects, a[1]);
                     Add(a[2], o);
                     Remove(a[1]);
-                    return L();
+                    return Fields();
                 case cEnums.Command.GroupListOfObjects:
                     o = new cItem { Typ = (int)cEnums.ObjectTyp.ObjectGroup, Members = a.Skip(2).ToList() };
                     o.Members.ForEach(n => Find(mObjects, n));
                     Add(a[1], o);
-                    return L();
+                    return Fields();
                 case cEnums.Command.UngroupObjectGroup:
                     if (Find(mObjects, a[1]).Typ != (int)cEnums.ObjectTyp.ObjectGroup)
                         throw new ArgumentException("Not an object group: " + a[1]);
                     Remove(a[1]);
-                    return L();
-                case cEnums.Command.LinkObjects: Find(mObjects, a[2]); Find(mObjects, a[1]).Link = a[2]; return L();
-                case cEnums.Command.UnlinkObject: Find(mObjects, a[1]).Link = ""; return L();
-                case cEnums.Command.GetNameOfLinkedObject: return L(Find(mObjects, a[1]).Link);
+                    return Fields();
+                case cEnums.Command.LinkObjects: Find(mObjects, a[2]); Find(mObjects, a[1]).Link = a[2]; return Fields();
+                case cEnums.Command.UnlinkObject: Find(mObjects, a[1]).Link = ""; return Fields();
+                case cEnums.Command.GetNameOfLinkedObject: return Fields(Find(mObjects, a[1]).Link);
 
                 case cEnums.Command.GetListOfAnimatedObjects:
                     return mObjects.Where(p => p.Value.Animation != null).Select(p => p.Key).ToList();
                 case cEnums.Command.StartObjectAnimation:
-                    return Animate(a[1], "running in direction " + I(a[2]) + (Flag(a[3]) ? ", repeated" : ""));
+                    return Animate(a[1], "running in direction " + ParseInt(a[2]) + (Flag(a[3]) ? ", repeated" : ""));
                 case cEnums.Command.StopObjectAnimation: return Animate(a[1], "stopped");
                 case cEnums.Command.ResetObjectAnimation:
                     return Animate(a[1], Flag(a[2]) ? "at its end position" : "at its start position");
 
                 case cEnums.Command.SetLightParameter:
-                    mLight = new[] { I(a[1]), I(a[2]), I(a[3]), Flag(a[4]) ? 1 : 0 };
+                    mLight = new[] { ParseInt(a[1]), ParseInt(a[2]), ParseInt(a[3]), Flag(a[4]) ? 1 : 0 };
                     Console.WriteLine("Light: sky {0}, environment {1}, diffuse {2}, headlights {3}",
                         Color.FromArgb(mLight[0]), Color.FromArgb(mLight[1]), Color.FromArgb(mLight[2]), mLight[3]);
-                    return L();
+                    return Fields();
 
                 case cEnums.Command.GetListOfCameras: return new List<string>(mCameras);
-                case cEnums.Command.GetScreenshot: return L(Screenshot(Camera(a[1]), I(a[2]), I(a[3]), I(a[4])));
-                case cEnums.Command.GetNameOfActiveCamera: return L(mActiveCamera, mTechView);
+                case cEnums.Command.GetScreenshot: return Fields(Screenshot(Camera(a[1]), ParseInt(a[2]), ParseInt(a[3]), ParseInt(a[4])));
+                case cEnums.Command.GetNameOfActiveCamera: return Fields(mActiveCamera, mTechView);
                 case cEnums.Command.ActivateCamera:
                     mActiveCamera = Camera(a[1]);
                     mTechView = Flag(a[2]);
                     Event(cEnums.Event.CameraActivated, mActiveCamera);
-                    return L();
+                    return Fields();
 
                 case cEnums.Command.GetListOfTracks: return Names(mTracks, a[1], typeof(cEnums.TrackTyp));
-                case cEnums.Command.GetTypeOfTrack: return L(Find(mTracks, a[1]).Typ);
-                case cEnums.Command.GetCountOfTrackLanes: return L(Find(mTracks, a[1]).Lengths.Length);
-                case cEnums.Command.GetLenghtOfTrackLane: return L(Find(mTracks, a[1]).Lengths[I(a[2])]);
-                case cEnums.Command.GetIndexOfActiveTrackLane: return L(Find(mTracks, a[1]).ActiveLane);
+                case cEnums.Command.GetTypeOfTrack: return Fields(Find(mTracks, a[1]).Typ);
+                case cEnums.Command.GetCountOfTrackLanes: return Fields(Find(mTracks, a[1]).Lengths.Length);
+                case cEnums.Command.GetLenghtOfTrackLane: return Fields(Find(mTracks, a[1]).Lengths[ParseInt(a[2])]);
+                case cEnums.Command.GetIndexOfActiveTrackLane: return Fields(Find(mTracks, a[1]).ActiveLane);
                 case cEnums.Command.ActivateTrackLane:
                     o = Find(mTracks, a[1]);
                     o.ActiveLane = InRange(a[2], o.Lengths.Length - 1);
                     Event(cEnums.Event.PointSwitched, a[1], o.ActiveLane);
-                    return L();
+                    return Fields();
 
                 case cEnums.Command.GetListOfRollingStock:
                     List<string> stock = Names(mRollingStock, a[1], typeof(cEnums.RollingStockTyp));
                     return stock.Where(n => (a.Length < 3 || mRollingStock[n].Track == a[2])
-                        && (a.Length < 4 || mRollingStock[n].Lane == I(a[3]))).ToList();
-                case cEnums.Command.GetTypeOfRollingStock: return L(Find(mRollingStock, a[1]).Typ);
+                        && (a.Length < 4 || mRollingStock[n].Lane == ParseInt(a[3]))).ToList();
+                case cEnums.Command.GetTypeOfRollingStock: return Fields(Find(mRollingStock, a[1]).Typ);
                 case cEnums.Command.GetTrackOfRollingStock:
                     o = Find(mRollingStock, a[1]);
-                    return L(o.Track, o.Lane, o.RelPos, o.Direction);
+                    return Fields(o.Track, o.Lane, o.RelPos, o.Direction);
 
-                case cEnums.Command.GetSpeedOfEngine: I(a[2]); return L(Engine(a[1]).Speed);
+                case cEnums.Command.GetSpeedOfEngine: ParseInt(a[2]); return Fields(Engine(a[1]).Speed);
                 case cEnums.Command.SetSpeedOfEngine:
                     o = Engine(a[1]);
-                    o.SpeedType = I(a[2]);
-                    o.Speed = D(a[3]);
-                    return L();
-                case cEnums.Command.GetStateOfEngineLights: return L(Engine(a[1]).Lights);
-                case cEnums.Command.SetStateOfEngineLights: Engine(a[1]).Lights = Flag(a[2]); return L();
+                    o.SpeedType = ParseInt(a[2]);
+                    o.Speed = ParseDouble(a[3]);
+                    return Fields();
+                case cEnums.Command.GetStateOfEngineLights: return Fields(Engine(a[1]).Lights);
+                case cEnums.Command.SetStateOfEngineLights: Engine(a[1]).Lights = Flag(a[2]); return Fields();
 
                 case cEnums.Command.GetListOfSignals: return mSignals.Keys.ToList();
-                case cEnums.Command.GetStateOfSignal: return L((int)Find(mSignals, a[1]).Value);
+                case cEnums.Command.GetStateOfSignal: return Fields((int)Find(mSignals, a[1]).Value);
                 case cEnums.Command.SetStateOfSignal:
                     o = Find(mSignals, a[1]);
                     o.Value = Flag(a[2]) ? 1 : 0;
                     Event(cEnums.Event.SignalStateChanged, a[1], (int)o.Value);
-                    return L();
+                    return Fields();
 
                 case cEnums.Command.GetListOfControl: return Names(mControls, a[1], typeof(cEnums.ControlElementTyp));
-                case cEnums.Command.GetTypeOfControl: return L(Find(mControls, a[1]).Typ);
-                case cEnums.Command.GetValueOfControl: return L(Find(mControls, a[1]).Value);
+                case cEnums.Command.GetTypeOfControl: return Fields(Find(mControls, a[1]).Typ);
+                case cEnums.Command.GetValueOfControl: return Fields(Find(mControls, a[1]).Value);
                 case cEnums.Command.SetValueOfControl:
                     o = Find(mControls, a[1]);
-                    o.Value = D(a[2]);
+                    o.Value = ParseDouble(a[2]);
                     Event(cEnums.Event.ValueOfObjectChanged, a[1], o.Value);
-                    return L();
+                    return Fields();
 
                 default: throw new NotSupportedException("Unknown command: " + a[0]);
             }
@@ -313,7 +313,7 @@ namespace MbsServer
 
         private List<string> Names(Dictionary<string, cItem> items, string typeFilter, Type typeEnum)
         {
-            int typ = I(typeFilter);
+            int typ = ParseInt(typeFilter);
             if (!Enum.IsDefined(typeEnum, typ))
                 throw new ArgumentException("Unknown type: " + typeFilter);
             return items.Where(p => typ == 0 || p.Value.Typ == typ).Select(p => p.Key).ToList();
@@ -340,7 +340,7 @@ namespace MbsServer
                 throw new ArgumentException("Not animated: " + name);
             item.Animation = state;
             Console.WriteLine("Animation of {0}: {1}", name, state);
-            return L();
+            return Fields();
         }
 
         private string Camera(string name)
@@ -360,7 +360,7 @@ namespace MbsServer
 
         private static int InRange(string text, int max)
         {
-            int value = I(text);
+            int value = ParseInt(text);
             if (value < 0 || value > max)
                 throw new ArgumentException("Out of range: " + text);
             return value;
@@ -375,15 +375,15 @@ namespace MbsServer
 
         private static double[] Coords(string[] fields, int first)
         {
-            return new[] { D(fields[first]), D(fields[first + 1]), D(fields[first + 2]) };
+            return new[] { ParseDouble(fields[first]), ParseDouble(fields[first + 1]), ParseDouble(fields[first + 2]) };
         }
 
-        private static double D(string text)
+        private static double ParseDouble(string text)
         {
             return double.Parse(text, CultureInfo.InvariantCulture);
         }
 
-        private static int I(string text)
+        private static int ParseInt(string text)
         {
             return int.Parse(text, CultureInfo.InvariantCulture);
         }
@@ -391,7 +391,7 @@ namespace MbsServer
         /// <summary>
         /// Result fields in the invariant culture; a bool is "1" or "0", a double[] gives one field a value.
         /// </summary>
-        private static List<string> L(params object[] values)
+        private static List<string> Fields(params object[] values)
         {
             List<string> fields = new List<string>();
             foreach (object value in values)
@@ -508,7 +508,7 @@ namespace MbsServer
 
         private void Event(cEnums.Event code, params object[] fields)
         {
-            string line = string.Join(";", new[] { ((int)code).ToString() }.Concat(L(fields)));
+            string line = string.Join(";", new[] { ((int)code).ToString() }.Concat(Fields(fields)));
             Console.WriteLine("Event: " + line);
             lock (mEventWriters)
             {
